@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Concurrent;
 using ZalviTro.Augs.Actions;
+using Action = ZalviTro.Augs.Actions.Action;
 using ZalviTro.Augs.Locations;
 using ZalviTro.Com;
-using ZalviTro.Exceptions;
+using static ZalviTro.Exceptions;
 using ZalviTro.Processor;
 using ZalviTro.Processor.Namespaces;
 using ZalviTro.Services;

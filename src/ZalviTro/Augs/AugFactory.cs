@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using ZalviTro.Augs.Actions;
+using Action = ZalviTro.Augs.Actions.Action;
 using ZalviTro.Augs.Locations;
 using ZalviTro.Com;
-using ZalviTro.Exceptions;
+using static ZalviTro.Exceptions;
 using ZalviTro.Processor;
 using TinyJson;
 

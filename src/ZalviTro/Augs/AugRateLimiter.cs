@@ -65,7 +65,7 @@ namespace ZalviTro.Augs
                 if (!windows.TryGetValue(previousWindowStart, out previousWindowQuota)) {
                     // If no previous window found then use normal logic
                     if (currentWindowQuota + (activeCount * ((double)windowQuotaMicroSec / modifier)) > windowQuotaMicroSec) {
-                        UserWarnings.SendWarning(new RookError(new Exceptions.RookRuleRateLimited()));
+                        UserWarnings.SendWarning(new RookError(Exceptions.RookRuleRateLimited()));
                         activeCount--;
                         return false;
                     }
@@ -76,7 +76,7 @@ namespace ZalviTro.Augs
             // Else check current time over two window logic
             var currentWindowPortion = 1 - (((double)(microSecNow - currentWindowStart)) / windowSizeMicroSec);
             if ((previousWindowQuota * currentWindowPortion) + currentWindowQuota + (activeCount * ((double)windowQuotaMicroSec / modifier)) > windowQuotaMicroSec) {
-                UserWarnings.SendWarning(new RookError(new Exceptions.RookRuleRateLimited()));
+                UserWarnings.SendWarning(new RookError(Exceptions.RookRuleRateLimited()));
                 // Every refusal undoes its own activeCount increment, because AfterRun is called
                 // only for admitted runs.
                 activeCount--;

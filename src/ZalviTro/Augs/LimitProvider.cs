@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZalviTro.Exceptions;
+using static ZalviTro.Exceptions;
 using ZalviTro.Processor;
 
 namespace ZalviTro.Augs

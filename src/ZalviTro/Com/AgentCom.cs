@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using Com.Solleto;
+using Exception = System.Exception;
 
 namespace ZalviTro.Com
 {

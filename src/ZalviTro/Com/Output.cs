@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Google.Protobuf.WellKnownTypes;
 using Com.Solleto;
+using Google.Protobuf;
 using ZalviTro.Processor;
 using ZalviTro.Processor.Namespaces;
-using ZalviTro.Exceptions;
+using static ZalviTro.Exceptions;
+using Exception = System.Exception;
 
 namespace ZalviTro.Com
 {

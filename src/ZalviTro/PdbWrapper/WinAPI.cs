@@ -261,7 +261,7 @@ namespace ZalviTro.PdbWrapper
 				ModBase = Win32.SymLoadModule64(currentProcess, IntPtr.Zero, pdbFileName, null, BaseAddr, FileSize);
 				if (ModBase == 0)
 				{
-					Utils.ThrowWindowsError();
+					Services.Instrumentation.Utils.ThrowWindowsError();
 				}
 			}
 
@@ -294,7 +294,7 @@ namespace ZalviTro.PdbWrapper
 				this.process = process;
 				if (!Win32.SymInitialize(process, null, false))
 				{
-					Utils.ThrowWindowsError();
+					Services.Instrumentation.Utils.ThrowWindowsError();
 				}
 			}
 

@@ -13,9 +13,11 @@ using System.Data;
 using System.Reflection;
 using Type = System.Type;
 using Enum = System.Enum;
+using Exception = System.Exception;
 
 namespace ZalviTro.Processor
 {
+    using Com = global::Com;
     /// <summary>
     /// Serializes namespaces into Variant2 messages, where every string and byte buffer is replaced
     /// by an index into a shared cache so repeated values are sent only once.

@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using Exception = System.Exception;
 
 namespace ZalviTro.Processor
 {

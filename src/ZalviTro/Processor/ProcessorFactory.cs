@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using ZalviTro.Processor.Exceptions;
+using static ZalviTro.Exceptions;
 using ZalviTro.Processor.Operations;
 using ZalviTro.Processor.Paths;
 

@@ -3,6 +3,7 @@ using ZalviTro.Processor.Namespaces;
 
 namespace ZalviTro.Processor
 {
+    using Com = global::Com;
     /// <summary>
     /// Wraps an exception for reporting; tool exceptions supply their own type, message and
     /// parameters, others become type "Unknown" with the caller's message.

@@ -1,5 +1,5 @@
 using ZalviTro.Com;
-using ZalviTro.Exceptions;
+using static ZalviTro.Exceptions;
 using ZalviTro.Processor;
 using ZalviTro.Processor.Namespaces;
 using System;

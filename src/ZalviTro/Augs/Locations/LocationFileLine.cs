@@ -1,8 +1,8 @@
 using ZalviTro.Augs.Locations;
-using ZalviTro.Exceptions;
+using static ZalviTro.Exceptions;
 using ZalviTro.Processor.Paths;
 using ZalviTro.Services;
-using ZalviTro.Services.Instrumentation.HashCheckImpl;
+using static ZalviTro.Services.Instrumentation.HashCheckImpl;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -9,7 +9,7 @@ using System.Text;
 using System.IO;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using Exceptions;
+using static ZalviTro.Exceptions;
 using ZalviTro.Processor;
 using Augs = ZalviTro.Augs;
 using Solleto.DiaSymReader;

@@ -1,6 +1,6 @@
 using ZalviTro.Augs;
 using ZalviTro.Processor;
-using Exceptions;
+using static ZalviTro.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,8 +6,8 @@ using System.Reflection.Emit;
 using ZalviTro.Augs;
 using ZalviTro.Processor;
 using ZalviTro.Services.IL;
-using ZalviTro.Utils;
-using Exceptions;
+using static ZalviTro.Utils;
+using static ZalviTro.Exceptions;
 using HarmonyLib;
 
 namespace ZalviTro.Services.Instrumentation
@@ -55,7 +55,7 @@ namespace ZalviTro.Services.Instrumentation
 	internal class InstrumentationService
 	{
 		private List<BreakpointContext> allBreakpointContexts;
-		private Augs.Augs augs;
+		private Augs augs;
 		private MethodInfo transpiler;
 		private Harmony harmonyHandler;
 		
@@ -76,7 +76,7 @@ namespace ZalviTro.Services.Instrumentation
 			transpiler = AccessTools.Method(
 				typeof(BreakpointContext),
 				nameof(BreakpointContext.TransformILCode));
-			augs = new Augs.Augs();
+			augs = new Augs();
 			CallbackDispatcher.CreateCallbackDispatcher(ref augs, this);
 			AssemblyWrapper.Init();
 			sysInfo = new SystemDetails();
@@ -454,7 +454,7 @@ namespace ZalviTro.Services.Instrumentation
 						
 						for (int k = 0; k < augRelatedIlInfo.localVariables.Count; k++)
 						{
-							newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.Utils.NormalizeName(augRelatedIlInfo.localVariables[sortedLocalVariables[k]])));
+							newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(augRelatedIlInfo.localVariables[sortedLocalVariables[k]])));
 							newInstructions.Add(new CodeInstruction(OpCodes.Ldloc, (int)sortedLocalVariables[k]));
 							// Box uses the declared local type from localTypes; reference types
 							// pass through Box unchanged, so one sequence serves both value and
@@ -470,7 +470,7 @@ namespace ZalviTro.Services.Instrumentation
 							// ldarg.0 and added one by one.
 							if (!arg.Name.Equals("solleto_reflected_variables"))
 							{
-								newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.Utils.NormalizeName(arg.Name)));
+								newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(arg.Name)));
 								newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, arg.Index));
 								newInstructions.Add(new CodeInstruction(OpCodes.Box, arg.Type));
 								newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));
@@ -490,14 +490,14 @@ namespace ZalviTro.Services.Instrumentation
 									// stored under the field name instead of a value.
 									if (fieldInfo.FieldType.IsPointer)
 									{
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.Utils.NormalizeName(fieldInfo.Name)));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, "Solleto error: Failed to collect this variable"));
 										newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));
 										
 									}
 									else if (fieldInfo.FieldType.IsValueType)
 									{
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.Utils.NormalizeName(fieldInfo.Name)));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, (int)0));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldfld, fieldInfo));
 										newInstructions.Add(new CodeInstruction(OpCodes.Box, fieldInfo.FieldType));
@@ -512,7 +512,7 @@ namespace ZalviTro.Services.Instrumentation
 									}
 									else
 									{
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.Utils.NormalizeName(fieldInfo.Name)));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, (int)0));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldfld, fieldInfo));
 										newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));
@@ -530,13 +530,13 @@ namespace ZalviTro.Services.Instrumentation
 
 									if (fieldInfo.FieldType.IsPointer)
 									{
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.Utils.NormalizeName(fieldInfo.Name)));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, "Solleto error: Failed to collect this variable"));
 										newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));
 									}
 									else if (fieldInfo.FieldType.IsValueType)
 									{
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.Utils.NormalizeName(fieldInfo.Name)));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, (int)0));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldfld, fieldInfo));
 										newInstructions.Add(new CodeInstruction(OpCodes.Box, fieldInfo.FieldType));
@@ -544,7 +544,7 @@ namespace ZalviTro.Services.Instrumentation
 									}
 									else
 									{
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.Utils.NormalizeName(fieldInfo.Name)));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, (int)0));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldfld, fieldInfo));
 										newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));

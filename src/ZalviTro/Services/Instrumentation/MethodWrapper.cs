@@ -7,12 +7,13 @@ using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using ZalviTro.Augs;
-using ZalviTro.Exceptions;
+using static ZalviTro.Exceptions;
 using ZalviTro.PdbWrapper;
 using static ZalviTro.PdbWrapper.WinAPI;
 using ZalviTro.Processor;
-using ZalviTro.Utils;
+using static ZalviTro.Utils;
 using HarmonyLib;
+using ZalviTro.Services.IL;
 
 namespace ZalviTro.Services.Instrumentation
 {
@@ -416,7 +417,7 @@ namespace ZalviTro.Services.Instrumentation
 
             if (PPDB)
             { 
-                var symReader = ZalviTro.Services.Instrumentation.HashCheck.HashCheckImpl.CreateReader(new MemoryStream(a.GetPdbBuffer()),new MemoryStream(a.GetDllBuffer()), PPDB);
+                var symReader = ZalviTro.Services.Instrumentation.HashCheckImpl.CreateReader(new MemoryStream(a.GetPdbBuffer()),new MemoryStream(a.GetDllBuffer()), PPDB);
 
                 Solleto.DiaSymReader.ISymUnmanagedDocument symdoc;
                 int result = symReader.GetDocument(filename, default, default, default, out symdoc);

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using ZalviTro.Exceptions;
+using static ZalviTro.Exceptions;
 using ZalviTro.Processor;
 
 namespace ZalviTro.Services.Instrumentation
