@@ -51,14 +51,14 @@ namespace ZalviTro.Processor.Namespaces
 
         /// <summary>
         /// Does nothing unless the agent core assembly is already loaded; the API assembly is
-        /// loaded from the same directory as the core DLL.
+        /// loaded from the same directory as the core DLL, by its file path (Location).
         /// </summary>
         private void InitializeNewRelicAgentAccess()
         {
             var newrelicAgentCore = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.FullName.StartsWith("NewRelic.Agent.Core,"));
             if (newrelicAgentCore != null)
             {
-                var newrelicAgentAPI = Assembly.LoadFile(newrelicAgentCore.CodeBase.Replace("NewRelic.Agent.Core.dll", "NewRelic.Api.Agent.dll").Replace("file:///", ""));
+                var newrelicAgentAPI = Assembly.LoadFile(newrelicAgentCore.Location.Replace("NewRelic.Agent.Core.dll", "NewRelic.Api.Agent.dll"));
                 if (newrelicAgentAPI != null)
                 {
                     // First throws when no such type exists, so the null check below never fires,
