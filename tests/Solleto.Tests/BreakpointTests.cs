@@ -108,12 +108,16 @@ namespace Solleto.Tests
         }
 
         [Fact]
-        public void WrongPdbSha256ReportsItsError()
+        public void WrongPdbSha256ReportsItsErrorAndASameNamedFileIsSuggested()
         {
             AddRule("hash", "BreakpointTargets.cs", BreakpointTargets.Line("sum"), ",\"pdbSha256\":\"0BAD\"");
             Assert.Equal("Pending", output.statuses[0]);
             Assert.StartsWith("Error: File hashes do not match!", output.statuses[1]);
             Assert.Contains("expected: 0BAD", output.statuses[1]);
+
+            var sha = Convert.ToHexString(SHA256.HashData(File.ReadAllBytes(BreakpointTargets.File())));
+            AddRule("elsewhere", "elsewhere/BreakpointTargets.cs", BreakpointTargets.Line("sum"), ",\"pdbSha256\":\"" + sha + "\"");
+            Assert.Equal(new[] { "Pending", "Warning: Solleto found alternative file path: " + BreakpointTargets.File() }, output.statuses.Skip(2));
         }
 
         [Fact]
