@@ -72,9 +72,9 @@ namespace ZalviTro.Augs
             if (configuration.TryGetValue("rateLimitModifier", out var rateLimitModifierConfig))
             {
                 try {
-                    // A value that does not parse keeps the modifier at 0, which the limiter
-                    // treats as the default.
-                    rateLimitModifier = int.Parse((string) rateLimitModifierConfig);
+                    // A number or a numeric string; anything else keeps the modifier at 0,
+                    // which the limiter treats as the default.
+                    rateLimitModifier = Convert.ToInt32(rateLimitModifierConfig);
                 } catch (Exception e) {
                     RookLogger.Instance().Error("Failed to parse rate limit modifier configuration: " + e);
                 }
