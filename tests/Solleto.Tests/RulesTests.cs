@@ -107,7 +107,7 @@ namespace Solleto.Tests
         public void OperationsFillTheStoreWhichIsSentAsAVariantReport()
         {
             Aug aug = Rule("\"store.values.total\": \"frame.a + frame.b * 2\", \"store.values.name\": \"frame.user.Name\", " +
-                "\"store.values.size\": \"frame.items.size()\", \"store.stack\": \"stack.traceback(3)\", \"temp.x\": \"1\"");
+                "\"store.values.size\": \"frame.items.size()\", \"store.stack\": \"stack.traceback(3)\"");
 
             aug.Execute(Hit(), null);
 
