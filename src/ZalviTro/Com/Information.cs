@@ -67,7 +67,7 @@ namespace ZalviTro.Com
                 if (string.IsNullOrEmpty(gitRoot))
                 {
                     gitRoot = Git.FindRoot(Directory.GetCurrentDirectory());
-                    RookLogger.Instance().Debug("Git root folder at ", gitRoot);
+                    RookLogger.Instance().Debug("Git root folder at {0}", gitRoot);
                 }
 
                 return gitRoot;
