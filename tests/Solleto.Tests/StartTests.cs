@@ -43,7 +43,7 @@ namespace Solleto.Tests
             using (var controller = Controller(out int port, RuleFile("{}")))
             using (var demo = Demo(port, "0", "--lambda"))
             {
-                Assert.True(demo.Process.WaitForExit((int)Timeout.TotalMilliseconds));
+                Assert.True(demo.Exited());
                 Assert.Contains("[Demo] flushed", demo.Lines());
                 Assert.NotNull(controller.WaitFor(l => l == "# closed"));
                 Assert.Contains(controller.Lines(), l => l.StartsWith("LogMessage ") && l.Contains("Failed to parse initial augs"));
@@ -102,7 +102,7 @@ namespace Solleto.Tests
             using (var demo = Demo(port, "1", env: new Dictionary<string, string> { { "SOLLETO_LOG_TO_STDERR", "true" } }))
             {
                 Assert.NotNull(controller.WaitFor(l => l == "# connected, token (none)"));
-                Assert.True(demo.Process.WaitForExit((int)Timeout.TotalMilliseconds));
+                Assert.True(demo.Exited());
                 Assert.Equal(0, demo.Process.ExitCode);
                 Assert.NotNull(controller.WaitFor(l => l == "# closed"));
                 var lines = demo.Lines();
@@ -121,7 +121,7 @@ namespace Solleto.Tests
         {
             using (var demo = Demo(1, "0", env: new Dictionary<string, string> { { variable, value } }))
             {
-                Assert.True(demo.Process.WaitForExit((int)Timeout.TotalMilliseconds));
+                Assert.True(demo.Exited());
                 Assert.Equal("[Solleto] Failed to start agent: " + message, demo.Lines().First(l => l.StartsWith("[Solleto] Failed to start agent")));
                 Assert.DoesNotContain("[Solleto] Successfully connected to controller.", demo.Lines());
             }
@@ -237,6 +237,17 @@ namespace Solleto.Tests
                         Monitor.Wait(lines, left);
                     }
                 }
+            }
+
+            // Waits for the process to end and for its output to be read to the end.
+            public bool Exited()
+            {
+                if (!Process.WaitForExit((int)Timeout.TotalMilliseconds))
+                {
+                    return false;
+                }
+                Process.WaitForExit();
+                return true;
             }
 
             public void Dispose()
