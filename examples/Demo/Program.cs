@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 
 namespace Demo
@@ -6,15 +9,24 @@ namespace Demo
     /// <summary>
     /// Starts the SDK against the stand-in controller, then runs Work once a second until Ctrl+C or
     /// until the number of iterations given as the first argument. With --lambda it starts through
-    /// StartLambda and flushes the queued messages when the starter is disposed.
+    /// StartLambda and flushes the queued messages when the starter is disposed. With --newrelic each
+    /// Work call runs inside a span of the New Relic stand-in, so a rule can report trace.dump().
+    /// With --load DLL the second iteration loads DLL and its pdb from bytes, hands them to
+    /// Rook.API.LoadAssembly, and from then on calls the assembly's first static Run(int).
     /// </summary>
     class Program
     {
         static volatile bool stopping = false;
+        static bool newRelic = false;
+        static string load = null;
+        static MethodInfo loadedRun = null;
 
         static void Main(string[] args)
         {
-            int iterations = args.Length > 0 && args[0] != "--lambda" ? int.Parse(args[0]) : int.MaxValue;
+            int iterations = args.Length > 0 && !args[0].StartsWith("--") ? int.Parse(args[0]) : int.MaxValue;
+            newRelic = Array.IndexOf(args, "--newrelic") >= 0;
+            int loadAt = Array.IndexOf(args, "--load");
+            load = loadAt >= 0 ? args[loadAt + 1] : null;
             Console.CancelKeyPress += (sender, e) =>
             {
                 e.Cancel = true;
@@ -53,8 +65,34 @@ namespace Demo
         {
             for (int i = 1; i <= iterations && !stopping; i++)
             {
-                Work(i);
+                if (i == 2 && load != null)
+                {
+                    byte[] dll = File.ReadAllBytes(load), pdb = File.ReadAllBytes(Path.ChangeExtension(load, ".pdb"));
+                    Assembly assembly = Assembly.Load(dll, pdb);
+                    Rook.API.LoadAssembly(assembly, pdb, dll);
+                    loadedRun = assembly.GetTypes().Select(t => t.GetMethod("Run", new[] { typeof(int) })).First(m => m != null && m.IsStatic);
+                    Console.WriteLine("[Demo] loaded " + assembly.GetName().Name);
+                }
+                loadedRun?.Invoke(null, new object[] { i });
+                if (newRelic)
+                {
+                    WorkInSpan(i);
+                }
+                else
+                {
+                    Work(i);
+                }
                 Thread.Sleep(1000);
+            }
+        }
+
+        // Kept apart from Run so that the stand-in agent's assembly loads only with --newrelic.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static void WorkInSpan(int i)
+        {
+            using (NewRelic.Agent.Core.Agent.Instance.StartSpan("Demo.Program", "Work", "/demo/" + i))
+            {
+                Work(i);
             }
         }
 

@@ -25,7 +25,7 @@ namespace Solleto
 
         internal static bool GetSanitizedEnvironmentVariableAsBoolean(string varName, bool defaultValue = false) {
             string sanitizedValue = GetSanitizedEnvironmentVariable(varName);
-            return ZalviTro.Consts.TRUE_VALUES.Contains(sanitizedValue) || defaultValue;
+            return sanitizedValue == String.Empty ? defaultValue : ZalviTro.Consts.TRUE_VALUES.Contains(sanitizedValue);
         }
 
         private static readonly string SOLLETO_PREFIX = "SOLLETO_";

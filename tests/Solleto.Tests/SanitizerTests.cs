@@ -21,8 +21,10 @@ namespace Solleto.Tests
             Assert.True(Sanitizer.GetSanitizedEnvironmentVariableAsBoolean("SOLLETO_TEST_FLAG"));
             Environment.SetEnvironmentVariable("SOLLETO_TEST_FLAG", "no");
             Assert.False(Sanitizer.GetSanitizedEnvironmentVariableAsBoolean("SOLLETO_TEST_FLAG"));
-            Assert.True(Sanitizer.GetSanitizedEnvironmentVariableAsBoolean("SOLLETO_TEST_FLAG", true));
+            // The default stands only for an absent value: SOLLETO_DISABLE_MONITOR=false turns the monitor on.
+            Assert.False(Sanitizer.GetSanitizedEnvironmentVariableAsBoolean("SOLLETO_TEST_FLAG", true));
             Environment.SetEnvironmentVariable("SOLLETO_TEST_FLAG", null);
+            Assert.True(Sanitizer.GetSanitizedEnvironmentVariableAsBoolean("SOLLETO_TEST_FLAG", true));
         }
     }
 }

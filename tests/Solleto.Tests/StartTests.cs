@@ -108,6 +108,18 @@ namespace Solleto.Tests
                 var lines = demo.Lines();
                 Assert.Contains(lines, l => l.EndsWith("INFO [Solleto] Shutting down"));
                 Assert.Contains(lines, l => l.EndsWith("INFO [Solleto] Exit handler finished"));
+                Assert.DoesNotContain(lines, l => l.Contains("Process monitor"));
+            }
+        }
+
+        [Fact]
+        public void MonitorLogsTheProcessWhenNotDisabled()
+        {
+            var env = new Dictionary<string, string> { { "SOLLETO_LOG_TO_STDERR", "true" }, { "SOLLETO_DISABLE_MONITOR", "false" } };
+            using (var controller = Controller(out int port))
+            using (var demo = Demo(port, "2", env: env))
+            {
+                Assert.NotNull(demo.WaitFor(l => l.Contains("INFO [Solleto] Process monitor: cpu time ")));
             }
         }
 
