@@ -4,7 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
-using TinyJson;
+using Com.Solleto;
+using Google.Protobuf.WellKnownTypes;
 using Xunit;
 using ZalviTro;
 using ZalviTro.Com;
@@ -61,9 +62,9 @@ namespace Solleto.Tests
         {
             var paths = string.Join(",", variables.Select(v => "\"store." + v + "\":\"frame." + v + "\""));
             var operations = variables.Length == 0 ? "" : "{\"name\":\"set\",\"paths\":{" + paths + "}}";
-            augManager.AddAug(("{\"id\":\"" + id + "\",\"location\":{\"name\":\"file_line\",\"filename\":\"" + file +
-                "\",\"lineno\":" + line + extra + "},\"action\":{\"operations\":[" + operations + "]}}")
-                .FromJson<Dictionary<string, object>>());
+            var command = new AddAugCommand { AugJson = "{\"id\":\"" + id + "\",\"location\":{\"name\":\"file_line\",\"filename\":\"" + file +
+                "\",\"lineno\":" + line + extra + "},\"action\":{\"operations\":[" + operations + "]}}" };
+            new CommandHandler(augManager).DispatchMessage("AddAugCommand", Any.Pack(command));
         }
 
         private object Reported(string name, int report = 0)
@@ -83,7 +84,7 @@ namespace Solleto.Tests
             Assert.Equal(8, Reported("doubled"));
             Assert.Same(target, Reported("this"));
 
-            augManager.RemoveAug("sum");
+            new CommandHandler(augManager).DispatchMessage("RemoveAugCommand", Any.Pack(new RemoveAugCommand { AugId = "sum" }));
             Assert.Equal(20, target.Sum(5, "abcdefgh"));
             Assert.Equal("Deleted", output.statuses.Last());
             Assert.Single(output.reports);

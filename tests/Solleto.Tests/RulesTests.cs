@@ -194,6 +194,31 @@ namespace Solleto.Tests
             Assert.Equal(("Error", "RookRuleMaxExecutionTimeReached"), (status.Active, status.Error.Type));
         }
 
+        class Reporter : ZalviTro.Processor.WarningReporter
+        {
+            public readonly List<string> warnings = new List<string>();
+            public void SendWarning(ZalviTro.Processor.RookError error) { warnings.Add(error.getType()); }
+            public void SendError(ZalviTro.Processor.RookError error) { }
+        }
+
+        [Fact]
+        public void TheOutputQueueDropsWhatIsOverItsLimits()
+        {
+            Queue queue = new Queue();
+            Reporter reporter = new Reporter();
+            using (new UserWarnings(reporter))
+            {
+                queue.Add(new EnvelopeWrapper(new LogMessage { Text = new string('x', 2 * 1024 * 1024) }));
+            }
+            Assert.Equal(new[] { "RookMessageSizeExceeded" }, reporter.warnings);
+
+            for (int i = 0; i <= 1000; i++)
+            {
+                queue.Add(new EnvelopeWrapper(new PingMessage()));
+            }
+            Assert.Throws<SolleToputQueueFull>(() => queue.Add(new EnvelopeWrapper(new PingMessage())));
+        }
+
         [Fact]
         public void OperatorsBindByTheirLevels()
         {
