@@ -102,9 +102,10 @@ namespace ZalviTro
             }
         }
 
+        // Its callers already put the exception into the message.
         public static void SafeLog(Verbosity v, string message, Exception e)
         {
-            instance.Log(v, message, null, e);
+            instance.Log(v, message, null, null);
         }
 
         public void Debug(string format, params object[] args) { Log(Verbosity.DEBUG, format, args, null); }

@@ -44,6 +44,8 @@ namespace Solleto.Tests
                     sent.Add(any.Unpack<AugReportMessage>());
                 else if (any.Is(RuleStatusMessage.Descriptor))
                     sent.Add(any.Unpack<RuleStatusMessage>());
+                else if (any.Is(LogMessage.Descriptor))
+                    sent.Add(any.Unpack<LogMessage>());
             }
 
             public List<AugReportMessage> Reports => sent.OfType<AugReportMessage>().ToList();
@@ -204,7 +206,9 @@ namespace Solleto.Tests
         [Fact]
         public void TheOutputQueueDropsWhatIsOverItsLimits()
         {
-            Queue queue = new Queue();
+            // The queue's warning is logged through an Output whose connection adds to the same queue.
+            Output logged = new Output(true);
+            AgentCom queue = new AgentCom(logged, "127.0.0.1", 1, "", "", new Dictionary<string, string>(), new List<string>(), false, false, null);
             Reporter reporter = new Reporter();
             using (new UserWarnings(reporter))
             {
@@ -212,11 +216,14 @@ namespace Solleto.Tests
             }
             Assert.Equal(new[] { "RookMessageSizeExceeded" }, reporter.warnings);
 
+            logged.setAgentCom(queue);
             for (int i = 0; i <= 1000; i++)
             {
                 queue.Add(new EnvelopeWrapper(new PingMessage()));
             }
             Assert.Throws<SolleToputQueueFull>(() => queue.Add(new EnvelopeWrapper(new PingMessage())));
+            logged.Close();
+            Assert.Single(com.sent.OfType<LogMessage>(), m => m.Text.StartsWith("Max queue limits were reached"));
         }
 
         [Fact]

@@ -115,8 +115,8 @@ namespace ZalviTro.Com
                 {
                     if(shouldLog)
                     {
-                        RookLogger.Instance().Warning(string.Format("Max queue limits were reached ({0}/{1}, {2}/{3}) - Dumping message", _list.Count, maxQueueLength, pendingMessagesSize, maxQueueSize));
                         shouldLog = false;
+                        RookLogger.Instance().Warning(string.Format("Max queue limits were reached ({0}/{1}, {2}/{3}) - Dumping message", _list.Count, maxQueueLength, pendingMessagesSize, maxQueueSize));
                     }
                     throw new Exceptions.SolleToputQueueFull();
                 }
