@@ -164,5 +164,12 @@ namespace Solleto.Tests
             Assert.Equal(new[] { "Pending", "Warning: Line has moved! path: " + BreakpointTargets.File() + ", original line no: " + (line - 1) +
                 ", new line no: " + line, "Active", "Pending", "Active" }, output.statuses);
         }
+
+        [Fact]
+        public void ALocationGivenByModuleNameComparesWithAFileLocation()
+        {
+            var byModule = new ZalviTro.Augs.Locations.LocationFileLine("{\"module_name\":\"Demo\",\"lineno\":3}");
+            Assert.False(new ZalviTro.Augs.Locations.LocationFileLine("{\"filename\":\"Program.cs\",\"lineno\":3}").Equals(byModule));
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Canopy.Internal.ArithmeticPathInternal;
 using Com.Solleto;
 using Google.Protobuf;
@@ -58,6 +59,11 @@ namespace Solleto.Tests
             public int Age { get; set; } = 36;
         }
 
+        class Admin : User
+        {
+            public int Level = 3;
+        }
+
         class Slow
         {
             public int Value { get { Thread.Sleep(30); return 1; } }
@@ -91,7 +97,7 @@ namespace Solleto.Tests
                 { "a", a ?? 1 }, { "b", 2L }, { "c", 'x' }, { "d", 2.5 }, { "color", Color.Green }, { "nothing", null },
                 { "user", new User() }, { "items", new List<int> { 1, 2, 3 } },
                 { "dict", new Dictionary<string, int> { { "k", 7 } } }, { "blob", new byte[] { 1, 2, 3 } },
-                { "slow", new Slow() }, { "this", new User() }
+                { "slow", new Slow() }, { "this", new User() }, { "admin", new Admin() }, { "queue", new System.Collections.Queue(new[] { 1, 2, 3 }) }
             };
             return new Frame(new InternalFrame("Run", "/src/Demo/Program.cs", 12, "Demo.dll"), locals);
         }
@@ -109,7 +115,8 @@ namespace Solleto.Tests
         public void OperationsFillTheStoreWhichIsSentAsAVariantReport()
         {
             Aug aug = Rule("\"store.values.total\": \"frame.a + frame.b * 2\", \"store.values.name\": \"frame.user.Name\", " +
-                "\"store.values.size\": \"frame.items.size()\", \"store.stack\": \"stack.traceback(3)\"");
+                "\"store.values.size\": \"frame.items.size()\", \"store.stack\": \"stack.traceback(3)\", " +
+                "\"store.admin\": \"frame.admin\", \"store.queue\": \"frame.queue.width(2)\"");
 
             aug.Execute(Hit(), null);
 
@@ -122,6 +129,11 @@ namespace Solleto.Tests
             Variant.Types.CodeObject top = Get(report.Arguments, "stack").Traceback.Locations[0];
             Assert.Equal(("/src/Demo/Program.cs", 12u, "Run"), (top.Filename, top.Lineno, top.Name));
             Assert.Equal(3, Get(report.Arguments, "stack").Traceback.Locations.Count);
+            // Each field once, though the base type's public field is seen from the derived type
+            // too; a queue as wide as asked.
+            Assert.Equal(new[] { "Level", "Name" }, Get(report.Arguments, "admin").Attributes.Select(a => a.Name).Take(2));
+            Assert.Equal(3, Get(report.Arguments, "admin").Attributes.Count);
+            Assert.Equal(2, Get(report.Arguments, "queue").ListValue.Values.Count);
         }
 
         [Fact]
@@ -141,7 +153,8 @@ namespace Solleto.Tests
 
                 // With the configuration on, the report is a Variant2 whose strings and buffers
                 // are sent once, in the message's caches.
-                Rule("\"store.name\": \"frame.user.Name\", \"store.blob\": \"frame.blob\", \"store.a\": \"frame.a\"").Execute(Hit(), null);
+                Rule("\"store.name\": \"frame.user.Name\", \"store.blob\": \"frame.blob\", \"store.a\": \"frame.a\", " +
+                     "\"store.admin\": \"frame.admin\", \"store.queue\": \"frame.queue.width(2)\"").Execute(Hit(), null);
                 AugReportMessage report = Assert.Single(com.Reports);
                 Assert.Null(report.Arguments);
                 Variant2 store = report.Arguments2;
@@ -150,6 +163,8 @@ namespace Solleto.Tests
                 Assert.Equal(1, Attribute("a").LongValue);
                 int buffer = report.BufferCacheIndexes.IndexOf(Attribute("blob").BytesIndexInCache);
                 Assert.Equal(new byte[] { 1, 2, 3 }, report.BufferCacheBuffers[buffer].ToByteArray());
+                Assert.Equal(3, Attribute("admin").AttributeNamesInCache.Count);
+                Assert.Equal(2, Attribute("queue").CollectionValues.Count);
             }
             finally
             {
@@ -181,6 +196,30 @@ namespace Solleto.Tests
 
             RuleStatusMessage status = Assert.Single(com.Statuses);
             Assert.Equal(("Warning", "RookRuleAugRateLimited"), (status.Active, status.Error.Type));
+        }
+
+        [Fact]
+        public void ALimiterCountsEachRunOnce()
+        {
+            // A run refused but admitted anyway, as a rule's first hit without a condition is, is
+            // not taken off the count a second time.
+            AugRateLimiter limiter = new AugRateLimiter(10, 60_000_000, 0);
+            LimitManager limits = new LimitManager(new List<AugRateLimiter> { limiter });
+            limits.TryWithLimits(DateTime.Now, false, () => { });
+            bool ran = false;
+            limits.TryWithLimits(DateTime.Now, true, () => ran = true);
+            Assert.True(ran);
+            Assert.Equal(0, limiter.activeCount);
+
+            // Runs on several threads, most refused by the two-window check, leave it balanced.
+            AugRateLimiter shared = new AugRateLimiter(10, 1000, 0);
+            LimitManager sharedLimits = new LimitManager(new List<AugRateLimiter> { shared });
+            Parallel.For(0, 4, _ =>
+            {
+                for (int i = 0; i < 20_000; i++)
+                    sharedLimits.TryWithLimits(DateTime.Now, false, () => { });
+            });
+            Assert.Equal(0, shared.activeCount);
         }
 
         [Fact]
@@ -217,7 +256,7 @@ namespace Solleto.Tests
             Assert.Equal(new[] { "RookMessageSizeExceeded" }, reporter.warnings);
 
             logged.setAgentCom(queue);
-            for (int i = 0; i <= 1000; i++)
+            for (int i = 0; i < 1000; i++)
             {
                 queue.Add(new EnvelopeWrapper(new PingMessage()));
             }

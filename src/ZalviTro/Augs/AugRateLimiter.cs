@@ -71,16 +71,16 @@ namespace ZalviTro.Augs
                     }
                     return true;
                 }
-            }
 
-            // Else check current time over two window logic
-            var currentWindowPortion = 1 - (((double)(microSecNow - currentWindowStart)) / windowSizeMicroSec);
-            if ((previousWindowQuota * currentWindowPortion) + currentWindowQuota + (activeCount * ((double)windowQuotaMicroSec / modifier)) > windowQuotaMicroSec) {
-                UserWarnings.SendWarning(new RookError(Exceptions.RookRuleRateLimited()));
-                // Every refusal undoes its own activeCount increment, because AfterRun is called
-                // only for admitted runs.
-                activeCount--;
-                return false;
+                // Else check current time over two window logic
+                var currentWindowPortion = 1 - (((double)(microSecNow - currentWindowStart)) / windowSizeMicroSec);
+                if ((previousWindowQuota * currentWindowPortion) + currentWindowQuota + (activeCount * ((double)windowQuotaMicroSec / modifier)) > windowQuotaMicroSec) {
+                    UserWarnings.SendWarning(new RookError(Exceptions.RookRuleRateLimited()));
+                    // Every refusal undoes its own activeCount increment, because AfterRun is called
+                    // only for admitted runs.
+                    activeCount--;
+                    return false;
+                }
             }
 
             return true;

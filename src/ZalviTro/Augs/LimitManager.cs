@@ -28,12 +28,13 @@ namespace ZalviTro.Augs
                 foreach (AugRateLimiter limiter in limiters)
                 {
                     // With skipLimiters set, BeforeRun still runs, counts the request and may send
-                    // a warning, but the run is admitted anyway.
-                    if (limiter.BeforeRun(startTime) || skipLimiters) {
+                    // a warning, but the run is admitted anyway. A refusal has already undone its
+                    // count, so only admitted runs are recorded.
+                    if (limiter.BeforeRun(startTime)) {
                         recorders.Add(delegate {
                             limiter.AfterRun(startTime);
                         });
-                    } else {
+                    } else if (!skipLimiters) {
                         originalOutcome = false;
                     }
                 }

@@ -51,7 +51,7 @@ namespace ZalviTro.Augs
                 {
                     int newEntryIndex = nextFreeItem;
                     nextFreeItem++;
-                    if (newEntryIndex == cache.Length)
+                    if (newEntryIndex >= cache.Length)
                     {
                         return;
                     }

@@ -27,9 +27,8 @@ namespace ZalviTro.Com
             lock (this)
             {
                 // Ticks are 100 ns units, so one second is 10,000,000 ticks; a 60-second interval
-                // refills once 600,000,000 ticks have passed. The product is computed in int and
-                // overflows past about 214 seconds.
-                if (DateTime.Now.Ticks - lastReset >= intervalInSeconds * 10 * 1000 * 1000)
+                // refills once 600,000,000 ticks have passed. The product is computed in long.
+                if (DateTime.Now.Ticks - lastReset >= intervalInSeconds * 10L * 1000 * 1000)
                 {
                     lastReset = DateTime.Now.Ticks;
                     remaining = initialValue;
@@ -46,8 +45,10 @@ namespace ZalviTro.Com
         {
             lock (this)
             {
-                // The token is taken before the check, so refused calls keep driving remaining
-                // further negative until the next refill.
+                // A due refill happens before the token is taken, so the refill does not wipe out
+                // this call's token. Refused calls keep driving remaining further negative until
+                // the next refill.
+                isExhausted();
                 remaining--;
                 
                 if (isExhausted())

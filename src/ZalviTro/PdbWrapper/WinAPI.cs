@@ -108,7 +108,7 @@ namespace ZalviTro.PdbWrapper
 			[DllImport("dbghelp", SetLastError = true)]
 			public static extern Boolean SymFromIndex(IntPtr hProcess, UInt64 dllBase, int index, ref SymbolInfo symbol);
 
-			[DllImport("dbghelp", CharSet = CharSet.Unicode, SetLastError = true)]
+			[DllImport("dbghelp", SetLastError = true)]
 			public static extern Boolean SymGetTypeFromName(IntPtr hProcess, UInt64 dllBase, string name, ref SymbolInfo symbol);
 
 			[DllImport("dbghelp", SetLastError = true)]

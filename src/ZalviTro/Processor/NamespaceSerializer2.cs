@@ -301,7 +301,8 @@ namespace ZalviTro.Processor
             {
                 FieldInfo[] fileds = type.GetFields(BindingFlags.Instance |
                                            BindingFlags.Public |
-                                           BindingFlags.NonPublic);
+                                           BindingFlags.NonPublic |
+                                           BindingFlags.DeclaredOnly);
 
                 Int32 newDepth = currentDepth + 1;
                 // When the depth limit is reached, the max-depth bit is set only if there were
@@ -348,6 +349,7 @@ namespace ZalviTro.Processor
                     {
                         foreach (var val in (Queue)collection)
                         {
+                            if (variant.CollectionValues.Count >= depth) break;
                             Variant2 colValue = new Variant2();
                             DumpDotNetObject(val, ref colValue, currentDepth + 1, objectDumpConfig, logErrors);
                             variant.CollectionValues.Add(colValue);

@@ -25,8 +25,7 @@ namespace ZalviTro.Augs.Locations
         public LocationFileLine(Dictionary<string, object> arguments)
         {
             object fileObj;
-            // filename wins over module_name; when only module_name is set, filename stays null,
-            // so Equals throws on it.
+            // filename wins over module_name; when only module_name is set, filename stays null.
             if (arguments.TryGetValue("filename", out fileObj))
             {
                 filename = (string) fileObj;
@@ -96,7 +95,7 @@ namespace ZalviTro.Augs.Locations
         public override bool Equals(object obj)
         {
             // Equality uses only the file and line; the hash data is ignored.
-            return obj is LocationFileLine && ((LocationFileLine) obj).filename.Equals(filename) &&
+            return obj is LocationFileLine && string.Equals(((LocationFileLine) obj).filename, filename) &&
                    ((LocationFileLine) obj).lineno == lineno;
         }
     }

@@ -45,9 +45,10 @@ namespace ZalviTro.Services.Instrumentation
 
         public static void Destruct()
         {
-            // The AssemblyLoad handler subscribed in the constructor stays attached after this.
-            // The old instance keeps receiving load events, and a later Instance() call subscribes
-            // a second one.
+            // The old instance's AssemblyLoad handler is detached; a later Instance() call
+            // subscribes its own.
+            if (instance != null)
+                AppDomain.CurrentDomain.AssemblyLoad -= instance.MyAssemblyLoadEventHandler;
             instance = null;
         }
 
@@ -397,7 +398,7 @@ namespace ZalviTro.Services.Instrumentation
                         bool success = Win32.SymEnumSourceFiles(processHandle, pdb.ModBase, 0, enumSourceFilesCallback, IntPtr.Zero);
                         if (!success)
                         {
-                            Marshal.GetLastWin32Error();
+                            Utils.ThrowWindowsError();
                         }
                         lock (this.allLoadedFiles)
                         {
@@ -507,10 +508,10 @@ namespace ZalviTro.Services.Instrumentation
                 return false;
             }
 
-            // Example: found "/src/app/Foo.cs" ends with requested "app/Foo.cs", so it counts as
-            // an exact match. When only the name matches, the file is never accepted. At most a
-            // path suggestion is sent.
-            var hasCompletePath = filePath.EndsWith(formattedFileName);
+            // Example: found "/src/app/Foo.cs" ends with requested "app/Foo.cs" at a folder
+            // boundary, so it counts as an exact match; "/src/myapp/Foo.cs" does not. When only
+            // the name matches, the file is never accepted. At most a path suggestion is sent.
+            var hasCompletePath = ("/" + filePath).EndsWith("/" + formattedFileName.TrimStart('/'));
             if (isSameFileName && hasCompletePath)
             {
                 return true;

@@ -188,6 +188,7 @@ namespace ZalviTro.Services.Instrumentation
 				// method merges its offsets into the existing context and repatches it.
 				BreakpointContext currentBreakpointContext = null;
 				bool BreakpointContextAlreadyExist = false;
+				bool repatchFailed = false;
 				foreach (var breakpointContext in allBreakpointContexts)
 				{
 					if (breakpointContext.context.methodInfo == context.methodInfo)
@@ -232,10 +233,19 @@ namespace ZalviTro.Services.Instrumentation
 							    e is RookFunctionWithStructAsRetValNotSupported)
 							{
 								aug.SendError(new RookError((ToolException)e));
-								// This continue leaves only the inner loop over contexts;
-								// BreakpointContextAlreadyExist stays false, so the code below
-								// then builds and patches a fresh context for the method.
-								continue;
+								// The method is patched again with the earlier augs' offsets
+								// alone, and this assembly is skipped.
+								foreach (var newAugRelatedIlInfo in context.IlOffsetToAugRelatedIlInfo)
+								{
+									var mergedInfo = breakpointContext.context.IlOffsetToAugRelatedIlInfo[newAugRelatedIlInfo.Key];
+									mergedInfo.augsIdInIlOffset.Remove(aug.augId);
+									if (mergedInfo.augsIdInIlOffset.Count == 0)
+										breakpointContext.context.IlOffsetToAugRelatedIlInfo.Remove(newAugRelatedIlInfo.Key);
+								}
+								harmonyHandler.Patch(breakpointContext, context.methodInfo, null, null,
+									new HarmonyMethod(transpiler));
+								repatchFailed = true;
+								break;
 							}
 							throw;
 						}
@@ -244,6 +254,11 @@ namespace ZalviTro.Services.Instrumentation
 						BreakpointContextAlreadyExist = true;
 						break;
 					}
+				}
+
+				if (repatchFailed)
+				{
+					continue;
 				}
 
 				if (BreakpointContextAlreadyExist == false)
