@@ -131,8 +131,7 @@ namespace Solleto.Tests
             Assert.Equal(3, Get(report.Arguments, "stack").Traceback.Locations.Count);
             // Each field once, though the base type's public field is seen from the derived type
             // too; a queue as wide as asked.
-            Assert.Equal(new[] { "Level", "Name" }, Get(report.Arguments, "admin").Attributes.Select(a => a.Name).Take(2));
-            Assert.Equal(3, Get(report.Arguments, "admin").Attributes.Count);
+            Assert.Equal(new[] { "Level", "Name", "Age" }, Get(report.Arguments, "admin").Attributes.Select(a => a.Name));
             Assert.Equal(2, Get(report.Arguments, "queue").ListValue.Values.Count);
         }
 
