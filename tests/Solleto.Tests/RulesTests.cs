@@ -27,6 +27,7 @@ namespace Solleto.Tests
         class CapturingAgentCom : AgentCom
         {
             public readonly List<IMessage> sent = new List<IMessage>();
+            public bool queueing;
 
             public CapturingAgentCom(Output output) : base(output, "127.0.0.1", 1, "", "", new Dictionary<string, string>(),
                 new List<string>(), false, false, null)
@@ -40,6 +41,8 @@ namespace Solleto.Tests
 
             public override void Add(EnvelopeWrapperBase envelope)
             {
+                if (queueing)
+                    base.Add(envelope);
                 Any any = Envelope.Parser.ParseFrom(envelope.GetEnvelopeBuffer()).Msg;
                 if (any.Is(AugReportMessage.Descriptor))
                     sent.Add(any.Unpack<AugReportMessage>());
@@ -84,9 +87,9 @@ namespace Solleto.Tests
 
         private const string Location = "\"location\": {\"name\": \"file_line\", \"filename\": \"Program.cs\", \"lineno\": 12}";
 
-        private Aug Rule(string paths, string extra = "")
+        private Aug Rule(string paths, string extra = "", Output to = null)
         {
-            return new AugFactory(output).GetAug("{\"id\": \"rule1\", " + Location + ", \"action\": {\"name\": \"run_processor\", " +
+            return new AugFactory(to ?? output).GetAug("{\"id\": \"rule1\", " + Location + ", \"action\": {\"name\": \"run_processor\", " +
                 "\"operations\": [{\"name\": \"set\", \"paths\": {" + paths + "}}]}" + extra + "}");
         }
 
@@ -255,13 +258,27 @@ namespace Solleto.Tests
             Assert.Equal(new[] { "RookMessageSizeExceeded" }, reporter.warnings);
 
             logged.setAgentCom(queue);
-            for (int i = 0; i < 1000; i++)
+            for (int i = 0; i <= 1000; i++)
             {
                 queue.Add(new EnvelopeWrapper(new PingMessage()));
             }
             Assert.Throws<SolleToputQueueFull>(() => queue.Add(new EnvelopeWrapper(new PingMessage())));
             logged.Close();
             Assert.Single(com.sent.OfType<LogMessage>(), m => m.Text.StartsWith("Max queue limits were reached"));
+
+            // Once the queue is full, a rule's hit is skipped, and its queue-full Warning still goes into the queue.
+            Output full = new Output(true);
+            CapturingAgentCom fullQueue = new CapturingAgentCom(full) { queueing = true };
+            full.setAgentCom(fullQueue);
+            for (int i = 0; i < 1000; i++)
+            {
+                fullQueue.Add(new EnvelopeWrapper(new PingMessage()));
+            }
+            Assert.True(fullQueue.isQueueFull());
+            Rule("\"store.a\": \"frame.a\"", "", full).Execute(Hit(), null);
+            RuleStatusMessage warning = Assert.Single(fullQueue.Statuses);
+            Assert.Equal(("rule1", "Warning", "SolleToputQueueFull"), (warning.RuleId, warning.Active, warning.Error.Type));
+            Assert.Empty(fullQueue.Reports);
         }
 
         [Fact]

@@ -111,7 +111,7 @@ namespace ZalviTro.Com
         {
             lock (_list)
             {
-                if (_list.Count >= maxQueueLength || pendingMessagesSize >= maxQueueSize)
+                if (_list.Count > maxQueueLength || pendingMessagesSize > maxQueueSize)
                 {
                     if(shouldLog)
                     {
