@@ -125,7 +125,7 @@ namespace ZalviTro
                     string portAsString = (Solleto.Sanitizer.GetSanitizedEnvironmentVariable("SOLLETO_CONTROLLER_PORT"));
                     // Defaults to 443. A non-numeric variable makes Int32.Parse throw a
                     // FormatException, which reaches the generic catch below.
-                    opts.port = portAsString.Equals(string.Empty) ? 443 : Int32.Parse(portAsString);
+                    opts.port = portAsString.Equals(string.Empty) ? Consts.ControllerAddress_PORT : Int32.Parse(portAsString);
                 }
                 if (opts.token.Equals(string.Empty))
                 {

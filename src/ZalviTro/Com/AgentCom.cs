@@ -295,7 +295,6 @@ namespace ZalviTro.Com
 	{
 		private DateTime? _connectTime;
 		private TimeSpan _nextBackoff;
-		private readonly TimeSpan _resetBackoffTimeout = TimeSpan.FromSeconds(60);
 
 		public Backoff()
 		{
@@ -313,7 +312,7 @@ namespace ZalviTro.Com
 			if (_connectTime != null)
 			{
 				DateTime now = DateTime.Now;
-				if (now > (_connectTime + _resetBackoffTimeout))
+				if (now > (_connectTime + Consts.AgentCom_RESET_BACKOFF_TIMEOUT))
 				{
 					ResetBackoff();
 				}

@@ -38,15 +38,15 @@ namespace ZalviTro.Com
         public Output(bool logError)
         {
             logSerializationErrors = logError;
-            ruleStatusUpdatesBucket = new TokenBucket(200, 5, () =>
+            ruleStatusUpdatesBucket = new TokenBucket(Consts.OutputWsConfiguration_MAX_STATUS_UPDATES, Consts.OutputWsConfiguration_BUCKET_REFRESH_RATE, () =>
             {
                 RookLogger.Instance().Error("Limit reached, dropping status updates");
             });
-            userMessageBucket = new TokenBucket(1000, 5, () =>
+            userMessageBucket = new TokenBucket(Consts.OutputWsConfiguration_MAX_AUG_MESSAGES, Consts.OutputWsConfiguration_BUCKET_REFRESH_RATE, () =>
             {
                 RookLogger.Instance().Error("Limit reached, dropping aug report messages");
             });
-            logMessageBucket = new TokenBucket(Configuration.Debug ? 2000 : 200, 5, () =>
+            logMessageBucket = new TokenBucket(Configuration.Debug ? 2000 : Consts.OutputWsConfiguration_MAX_LOG_ITEMS, Consts.OutputWsConfiguration_BUCKET_REFRESH_RATE, () =>
             {
                 internalSendLogMessage((int)RookLogger.Verbosity.Warning, (long)(DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds, "", "", "Limit reached, dropping log messages", "Limit reached, dropping log messages", null);
             });

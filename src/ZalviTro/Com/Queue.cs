@@ -43,7 +43,7 @@ namespace ZalviTro.Com
 
         private int getMaxMessageSize()
         {
-            const int defaultMaxMessageSize = 1 * 1024 * 1024;
+            const int defaultMaxMessageSize = Consts.MAX_MESSAGE_SIZE;
 
             var maxMessageSizeString = Environment.GetEnvironmentVariable("SOLLETO_MAX_MESSAGE_SIZE");
             if (maxMessageSizeString != null)
@@ -65,7 +65,7 @@ namespace ZalviTro.Com
 
         private int getMaxQueueLength()
         {
-            int defaultMaxQueueLength = Configuration.Debug ? 5_000 : 1_000;
+            int defaultMaxQueueLength = Configuration.Debug ? 5_000 : Consts.MAX_QUEUE_LENGTH;
 
             var maxQueueLengthString = Environment.GetEnvironmentVariable("SOLLETO_MAX_QUEUE_LENGTH");
             if (maxQueueLengthString != null)
@@ -87,7 +87,7 @@ namespace ZalviTro.Com
 
         private int getMaxQueueSize()
         {
-            int defaultMaxQueueSize = Configuration.Debug ? 15 * 2 * 1024 * 1024 : 15 * 1024 * 1024;
+            int defaultMaxQueueSize = Configuration.Debug ? Consts.MAX_QUEUE_SIZE * 2 : Consts.MAX_QUEUE_SIZE;
 
             var maxQueueSizeString = Environment.GetEnvironmentVariable("SOLLETO_MAX_QUEUE_SIZE");
             if (maxQueueSizeString != null)

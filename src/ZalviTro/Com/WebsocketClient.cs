@@ -44,7 +44,7 @@ namespace ZalviTro.Com
 
             var cts = new CancellationTokenSource();
             // Only the connect is bounded by this timeout; reads and sends use the caller's token.
-            cts.CancelAfter(TimeSpan.FromSeconds(10));
+            cts.CancelAfter(Consts.AgentCom_CONNECTION_TIMEOUT);
 
             await _connection.ConnectAsync(new Uri(_url), cts.Token);
         }
