@@ -12,7 +12,7 @@ public class Git
     private static string GIT_HEAD = "HEAD";
     private static string GIT_CONFIG = "config";
 
-    static Regex r = new Regex("\\[remote \"origin\"\\]\\s*url\\s*=\\s(\\S*)");
+    static Regex remoteOriginRegex = new Regex("\\[remote \"origin\"\\]\\s*url\\s*=\\s(\\S*)");
 
     private static bool IsGit(string path)
     {
@@ -111,7 +111,7 @@ public class Git
             return "";
         }
 
-        var m = r.Match(config_text);
+        var m = remoteOriginRegex.Match(config_text);
         if (m.Success && m.Groups.Count > 1)
             return m.Groups[1].Value;
         return "";

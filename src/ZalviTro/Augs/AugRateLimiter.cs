@@ -91,8 +91,8 @@ namespace ZalviTro.Augs
             // Keyed to the window in which the run started, even if it ends in a later one.
             long microMethodStart = floorDiv(Utils.MillisecondsToMicroseconds((startTime.Ticks / 10000d)), windowSizeMicroSec) * windowSizeMicroSec;
             // minimum quota to record is the smallest measurable unit
-            long rawElapsedSec = Math.Max(Utils.MillisecondsToMicroseconds((DateTime.Now - startTime).TotalMilliseconds), Utils.NanosecondsToMicroseconds(16000d));
-            Record(microMethodStart, rawElapsedSec);
+            long elapsedMicroSec = Math.Max(Utils.MillisecondsToMicroseconds((DateTime.Now - startTime).TotalMilliseconds), Utils.NanosecondsToMicroseconds(16000d));
+            Record(microMethodStart, elapsedMicroSec);
         }
 
         internal void Record(long key, long duration)

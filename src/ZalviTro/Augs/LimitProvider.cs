@@ -84,7 +84,7 @@ namespace ZalviTro.Augs
         }
 
         private AugRateLimiter CreateRateLimiter(string limitsSpec, long defaultQuota, long defaultWindowSize,
-            int activeLimit)
+            int rateLimitModifier)
         {
             long quota = defaultQuota;
             long window = defaultWindowSize;
@@ -122,7 +122,7 @@ namespace ZalviTro.Augs
                 throw new RookInvalidRateLimitConfiguration(limitsSpec);
             }
 
-            return new AugRateLimiter(quota, window, activeLimit);
+            return new AugRateLimiter(quota, window, rateLimitModifier);
         }
     }
 }

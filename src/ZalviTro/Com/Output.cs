@@ -180,7 +180,7 @@ namespace ZalviTro.Com
             });
         }
 
-        public void SendLogMessage(int level, long timeInMillis, string className, string methodName, string text, string formattedMesage, ContainerNamespace arguments)
+        public void SendLogMessage(int level, long timeInMillis, string className, string methodName, string text, string formattedMessage, ContainerNamespace arguments)
         {
             if (closing)
             {
@@ -189,11 +189,11 @@ namespace ZalviTro.Com
 
             logMessageBucket.doIfAvailable(() =>
             {
-                internalSendLogMessage(level, timeInMillis, className, methodName, text, formattedMesage, arguments);
+                internalSendLogMessage(level, timeInMillis, className, methodName, text, formattedMessage, arguments);
             });
         }
 
-        private void internalSendLogMessage(int level, long timeInMillis, string className, string methodName, string text, string formattedMesage, ContainerNamespace arguments)
+        private void internalSendLogMessage(int level, long timeInMillis, string className, string methodName, string text, string formattedMessage, ContainerNamespace arguments)
         {
             if (agentCom == null)
             {
@@ -216,7 +216,7 @@ namespace ZalviTro.Com
             message.ClassName = className;
             message.MethodName = methodName;
             message.Text = text;
-            message.FormattedMessage = formattedMesage;
+            message.FormattedMessage = formattedMessage;
 
             if (arguments != null)
             {

@@ -299,7 +299,7 @@ namespace ZalviTro.Processor
             DumpVariantType(ref variant, Variant.Types.Type.VariantObject);
             do
             {
-                FieldInfo[] fileds = type.GetFields(BindingFlags.Instance |
+                FieldInfo[] fields = type.GetFields(BindingFlags.Instance |
                                            BindingFlags.Public |
                                            BindingFlags.NonPublic |
                                            BindingFlags.DeclaredOnly);
@@ -309,15 +309,14 @@ namespace ZalviTro.Processor
                 // fields to hide. An object with no fields is not marked as truncated.
                 if (newDepth > objectDumpConfig.max_depth)
                 {
-                    if (fileds.Length > 0)
+                    if (fields.Length > 0)
                         SetMaxDepth(ref variant);
                     break;
                 }
 
                 // Because the loop also visits base types, the same private field name can appear
                 // once for each level of the hierarchy.
-                FieldInfo[] allFileds = fileds;
-                foreach (var fieldInfo in allFileds)
+                foreach (var fieldInfo in fields)
                 {
                     if (fieldInfo.DeclaringType == null || isPrimitive(fieldInfo.DeclaringType.FullName))
                     {
@@ -344,12 +343,12 @@ namespace ZalviTro.Processor
                 // Past max_collection_depth only the type and count are written, with no elements.
                 if (currentDepth < objectDumpConfig.max_collection_depth)
                 {
-                    int depth = Math.Min((int)variant.OriginalSize, objectDumpConfig.max_width);
+                    int size = Math.Min((int)variant.OriginalSize, objectDumpConfig.max_width);
                     if (collection is Queue) // Queue API
                     {
                         foreach (var val in (Queue)collection)
                         {
-                            if (variant.CollectionValues.Count >= depth) break;
+                            if (variant.CollectionValues.Count >= size) break;
                             Variant2 colValue = new Variant2();
                             DumpDotNetObject(val, ref colValue, currentDepth + 1, objectDumpConfig, logErrors);
                             variant.CollectionValues.Add(colValue);
@@ -357,7 +356,7 @@ namespace ZalviTro.Processor
                     }
                     else if (collection is IList) // IList API
                     {
-                        for (var i = 0; i < depth; ++i)
+                        for (var i = 0; i < size; ++i)
                         {
                             Variant2 colValue = new Variant2();
                             DumpDotNetObject(((IList)collection)[i], ref colValue, currentDepth + 1, objectDumpConfig, logErrors);
@@ -371,7 +370,7 @@ namespace ZalviTro.Processor
                         // collection changes while it is being read, the exception is caught below
                         // and the elements added so far are kept.
                         enumer.MoveNext();
-                        for (var i = 0; i < depth; ++i)
+                        for (var i = 0; i < size; ++i)
                         {
                             Variant2 colValue = new Variant2();
                             DumpDotNetObject(enumer.Current, ref colValue, currentDepth + 1, objectDumpConfig, logErrors);
@@ -402,13 +401,13 @@ namespace ZalviTro.Processor
 
             if (currentDepth < objectDumpConfig.max_collection_depth)
             {
-                int depth = Math.Min((int)variant.OriginalSize, objectDumpConfig.max_width);
+                int size = Math.Min((int)variant.OriginalSize, objectDumpConfig.max_width);
 
                 try
                 {
                     var enumerator = (hashSet as IEnumerable).GetEnumerator();
                     enumerator.MoveNext();
-                    for (var i = 0; i < depth; ++i)
+                    for (var i = 0; i < size; ++i)
                     {
                         Variant2 colValue = new Variant2();
                         DumpDotNetObject(enumerator.Current, ref colValue, currentDepth + 1, objectDumpConfig, logErrors);

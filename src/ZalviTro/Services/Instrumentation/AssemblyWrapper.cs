@@ -26,7 +26,7 @@ namespace ZalviTro.Services.Instrumentation
 
         /**
          *  Singleton implementation 
-         *  Reson for Using Singleton:
+         *  Reason for using a singleton:
          *      Because the inner implementation returns a result that is dependent on previous functions
          */
 
@@ -166,8 +166,8 @@ namespace ZalviTro.Services.Instrumentation
             {
                 // Iterates over a copy so an entry can be removed inside the loop. Only the first
                 // entry matching augId is removed, even if more share it.
-                var pendingfiles = new Dictionary<NewModuleCallback, NotificationKey>(this.pendingFiles);
-                foreach (var item in pendingfiles)
+                var pendingFilesCopy = new Dictionary<NewModuleCallback, NotificationKey>(this.pendingFiles);
+                foreach (var item in pendingFilesCopy)
                 {
                     if (item.Value.augId == augId)
                     {
@@ -404,7 +404,7 @@ namespace ZalviTro.Services.Instrumentation
                         {
                             // Dictionary.Add with a fresh key object never throws here, so each
                             // call adds a new entry.
-                            this.allLoadedFiles.Add(new AssemblyToPdb(a, pdbPath, assemblyPath), this.fileNamesToSortedObject(allFiles));
+                            this.allLoadedFiles.Add(new AssemblyToPdb(a, pdbPath, assemblyPath), this.GroupByFileName(allFiles));
                         }
                         return allFiles;
                     }
@@ -429,7 +429,7 @@ namespace ZalviTro.Services.Instrumentation
         /// Groups full paths by bare file name so lookups by name are one dictionary hit. Example:
         /// "/a/Foo.cs" and "/b/Foo.cs" both land under "Foo.cs".
         /// </summary>
-        private FileNameToFullFileNames fileNamesToSortedObject(List<String> fullFileNames)
+        private FileNameToFullFileNames GroupByFileName(List<String> fullFileNames)
         {
             var result = new FileNameToFullFileNames();
 
@@ -462,23 +462,23 @@ namespace ZalviTro.Services.Instrumentation
             var baseReader = HashCheckImpl.CreateReader(new MemoryStream(pdb), new MemoryStream(assembly), isPortablePdb);
             var documents = baseReader.GetDocuments();
 
-            List<String> subbed = new List<string>();
+            List<String> fileNames = new List<string>();
             foreach (var item in documents)
             {
                 var filename = item.GetName();
                 RookLogger.Instance().Debug("Found new file: " + filename);
-                subbed.Add(filename.Replace('\\', '/'));
+                fileNames.Add(filename.Replace('\\', '/'));
             }
 
             lock (this.allLoadedFiles)
             {
-                this.allLoadedFiles.Add(new AssemblyToPdb(a, pdb, assembly), this.fileNamesToSortedObject(subbed));
+                this.allLoadedFiles.Add(new AssemblyToPdb(a, pdb, assembly), this.GroupByFileName(fileNames));
             }
 
-            return subbed;
+            return fileNames;
         }
 
-        public void CheckIfAssemblyIsOptimize(Assembly asm)
+        public void CheckIfAssemblyIsOptimized(Assembly asm)
         {
             try
             {

@@ -83,25 +83,25 @@ namespace ZalviTro.Services.Instrumentation
             }
         }
 
-        private static void HandleField(FieldInfo field, object var, LocalVariableHolder localVariableHolder, Type type)
+        private static void HandleField(FieldInfo field, object value, LocalVariableHolder localVariableHolder, Type type)
         {
             // Compiler closure objects (DisplayClass) are expanded one level into their fields, so
             // captured locals show under their own names.
-            if (var != null && field.FieldType.Name.Contains("DisplayClass"))
+            if (value != null && field.FieldType.Name.Contains("DisplayClass"))
             {
                 
-                foreach(var innerField in var.GetType().GetFields(BindingFlags.Instance | 
+                foreach(var innerField in value.GetType().GetFields(BindingFlags.Instance | 
                                                                 BindingFlags.Public | 
                                                                 BindingFlags.NonPublic))
                 {
-                    var innervar = innerField.GetValue(var);
+                    var innerValue = innerField.GetValue(value);
                     var innerName = Utils.NormalizeName(innerField.Name);
-                    InsertVariableIntoList(localVariableHolder, innerName, innervar);
+                    InsertVariableIntoList(localVariableHolder, innerName, innerValue);
                 }
             } else
             {
                 var normalizedName = Utils.NormalizeName(field.Name);
-                InsertVariableIntoList(localVariableHolder, normalizedName, var, type);
+                InsertVariableIntoList(localVariableHolder, normalizedName, value, type);
             }
         }
 

@@ -181,13 +181,13 @@ namespace ZalviTro.Services.Instrumentation
 				}
 
 
-				AssemblyWrapper.Instance().CheckIfAssemblyIsOptimize(assemblyDetails.assemblyToPdb.assembly);
+				AssemblyWrapper.Instance().CheckIfAssemblyIsOptimized(assemblyDetails.assemblyToPdb.assembly);
 				
 				
 				// At most one BreakpointContext exists per MethodInfo; a second aug on the same
 				// method merges its offsets into the existing context and repatches it.
 				BreakpointContext currentBreakpointContext = null;
-				bool BreakpointContextAlreadyExist = false;
+				bool breakpointContextAlreadyExists = false;
 				bool repatchFailed = false;
 				foreach (var breakpointContext in allBreakpointContexts)
 				{
@@ -251,7 +251,7 @@ namespace ZalviTro.Services.Instrumentation
 						}
 
 						currentBreakpointContext = breakpointContext;
-						BreakpointContextAlreadyExist = true;
+						breakpointContextAlreadyExists = true;
 						break;
 					}
 				}
@@ -261,7 +261,7 @@ namespace ZalviTro.Services.Instrumentation
 					continue;
 				}
 
-				if (BreakpointContextAlreadyExist == false)
+				if (breakpointContextAlreadyExists == false)
 				{
 					currentBreakpointContext = new BreakpointContext(context);
 					try
@@ -292,7 +292,7 @@ namespace ZalviTro.Services.Instrumentation
 				if (currentBreakpointContext.Applied == true)
 				{
 					currentBreakpointContext.AddAug(aug.augId);
-					if(BreakpointContextAlreadyExist == false)
+					if(breakpointContextAlreadyExists == false)
 						allBreakpointContexts.Add(currentBreakpointContext);
 					augs.AddAppliedAug(aug,filename, (uint)updatedLine);
 					aug.SetActive();

@@ -90,14 +90,14 @@ namespace ZalviTro.Services.Instrumentation
         {
             MethodBase method;
 
-            // fond constructor
+            // find constructor
             if (functionName.Equals(".ctor") || functionName.Equals(".cctor"))
             {
-                ConstructorInfo[] consturctorInfos =
+                ConstructorInfo[] constructorInfos =
                     t.GetConstructors(BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic |
                                      BindingFlags.Public);
 
-                foreach (ConstructorInfo constructorInfo in consturctorInfos)
+                foreach (ConstructorInfo constructorInfo in constructorInfos)
                 {
                     // Constructors are compared by token directly, because several can share
                     // ".ctor".
@@ -155,12 +155,12 @@ namespace ZalviTro.Services.Instrumentation
         private static MethodBase FindMethodRecursionWithoutName(Type t,long functionToken, out string functionName, List<Exception> warningList)
         {
 
-            // fond constructor
+            // find constructor
             
-            ConstructorInfo[] consturctorInfos =
+            ConstructorInfo[] constructorInfos =
                 t.GetConstructors(BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
 
-            foreach (ConstructorInfo constructorInfo in consturctorInfos)
+            foreach (ConstructorInfo constructorInfo in constructorInfos)
             {
                 if (functionToken == constructorInfo.MetadataToken)
                 {
@@ -413,11 +413,11 @@ namespace ZalviTro.Services.Instrumentation
             bool found = false;
             // Portable and native symbol files need different readers. The portable path returns
             // early and never reaches the native lookup below.
-            bool PPDB = Utils.IsPortablePdb(a.GetPdbBuffer());
+            bool isPortablePdb = Utils.IsPortablePdb(a.GetPdbBuffer());
 
-            if (PPDB)
+            if (isPortablePdb)
             { 
-                var symReader = ZalviTro.Services.Instrumentation.HashCheckImpl.CreateReader(new MemoryStream(a.GetPdbBuffer()),new MemoryStream(a.GetDllBuffer()), PPDB);
+                var symReader = ZalviTro.Services.Instrumentation.HashCheckImpl.CreateReader(new MemoryStream(a.GetPdbBuffer()),new MemoryStream(a.GetDllBuffer()), isPortablePdb);
 
                 Solleto.DiaSymReader.ISymUnmanagedDocument symdoc;
                 int result = symReader.GetDocument(filename, default, default, default, out symdoc);
