@@ -16,8 +16,7 @@ public class Git
 
     private static bool IsGit(string path)
     {
-        var t = System.IO.Directory.Exists(System.IO.Path.Combine(path, GIT_FOLDER));
-        return t;
+        return System.IO.Directory.Exists(System.IO.Path.Combine(path, GIT_FOLDER));
     }
 
     public static void UpdateGitFolder(string path)

@@ -61,7 +61,7 @@ namespace ZalviTro.Augs
                 cleanup(microSecNow);
                 // The window is keyed by its start time, so every run inside the same window adds
                 // to one counter.
-                currentWindowQuota = windows.GetOrAdd(currentWindowStart, delegate (long k) { return ((long)0); });
+                currentWindowQuota = windows.GetOrAdd(currentWindowStart, delegate (long k) { return 0; });
                 if (!windows.TryGetValue(previousWindowStart, out previousWindowQuota)) {
                     // If no previous window found then use normal logic
                     if (currentWindowQuota + (activeCount * ((double)windowQuotaMicroSec / modifier)) > windowQuotaMicroSec) {

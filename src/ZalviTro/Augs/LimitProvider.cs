@@ -58,8 +58,8 @@ namespace ZalviTro.Augs
             }
 
             string limitsSpec = null;
-            long defaultQuota = Utils.MillisecondsToMicroseconds((200));
-            long defaultWindowSize = Utils.MillisecondsToMicroseconds((5000));
+            long defaultQuota = Utils.MillisecondsToMicroseconds(200);
+            long defaultWindowSize = Utils.MillisecondsToMicroseconds(5000);
 
             // Throws if configuration is null and no global limiter exists, as the copy
             // constructor of Aug passes null.

@@ -161,7 +161,7 @@ namespace ZalviTro.Com
                             RookLogger.Instance().Error("Error while sending rule status", exp);
                         }
 
-                        message.Arguments = Variant.Parser.ParseFrom(new Variant().ToByteArray());
+                        message.Arguments = new Variant();
                     }
 
                     message.StringsCache.Add(serializer.GetStringCache());

@@ -392,8 +392,7 @@ namespace ZalviTro.Processor
             PropertyInfo propertyInfo = hashSet.GetType().GetProperty("Count", BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
             if (null == propertyInfo)
             {
-                var ex = new Exceptions.RookInvalidObjectForAccess(hashSet.GetType(), "size()");
-                throw ex;
+                throw new Exceptions.RookInvalidObjectForAccess(hashSet.GetType(), "size()");
             }
             // Count is read through reflection because the generic HashSet type is not known at
             // compile time.
@@ -442,7 +441,7 @@ namespace ZalviTro.Processor
                         Variant2 keyVariant = new Variant2();
                         DumpDotNetObject(enumerator.Current, ref keyVariant, currentDepth + 1, objectDumpConfig, logErrors);
                         Variant2 valueVariant = new Variant2();
-                        DumpDotNetObject(nvCollection.Get((int)index), ref valueVariant, currentDepth + 1, objectDumpConfig, logErrors);
+                        DumpDotNetObject(nvCollection.Get(index), ref valueVariant, currentDepth + 1, objectDumpConfig, logErrors);
                         variant.CollectionKeys.Add(keyVariant);
                         variant.CollectionValues.Add(valueVariant);
                     }

@@ -18,7 +18,7 @@ namespace ZalviTro.Processor
         private static int DEFAULT_MAX_DEPTH = 8;
         private static int DEFAULT_MAX_COLLECTION_DEPTH = 4;
 
-        public RookError(Exceptions.ToolException throwable): this((Exception)throwable, null)
+        public RookError(Exceptions.ToolException throwable): this(throwable, null)
         {
         }
 

@@ -105,13 +105,7 @@ namespace ZalviTro.Processor.Namespaces
                     return null;
                 }
 
-                object span = GetFieldValue(wrappedSpan, "_span");
-                if (span == null)
-                {
-                    return null;
-                }
-
-                return span;
+                return GetFieldValue(wrappedSpan, "_span");
             }
             catch
             {

@@ -513,7 +513,7 @@ namespace ZalviTro.Services.Instrumentation
 									else if (fieldInfo.FieldType.IsValueType)
 									{
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, (int)0));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, 0));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldfld, fieldInfo));
 										newInstructions.Add(new CodeInstruction(OpCodes.Box, fieldInfo.FieldType));
 										newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));
@@ -521,14 +521,14 @@ namespace ZalviTro.Services.Instrumentation
 									else if(isItTheThisVariable)
 									{
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, "solleto_reflected_variables"));
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, (int)0));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, 0));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldfld, fieldInfo));
 										newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));
 									}
 									else
 									{
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, (int)0));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, 0));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldfld, fieldInfo));
 										newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));
 									}
@@ -552,7 +552,7 @@ namespace ZalviTro.Services.Instrumentation
 									else if (fieldInfo.FieldType.IsValueType)
 									{
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, (int)0));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, 0));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldfld, fieldInfo));
 										newInstructions.Add(new CodeInstruction(OpCodes.Box, fieldInfo.FieldType));
 										newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));
@@ -560,7 +560,7 @@ namespace ZalviTro.Services.Instrumentation
 									else
 									{
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldstr, Utils.NormalizeName(fieldInfo.Name)));
-										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, (int)0));
+										newInstructions.Add(new CodeInstruction(OpCodes.Ldarg, 0));
 										newInstructions.Add(new CodeInstruction(OpCodes.Ldfld, fieldInfo));
 										newInstructions.Add(new CodeInstruction(OpCodes.Call, AddLocalFunc));
 									}

@@ -344,7 +344,7 @@ namespace ZalviTro.Services.Instrumentation
                                 Dictionary<Int64, String> localVariables, out String functionName, out Int64 functionToken, out int finalIlOffset)
         {
             // The base address is combined with the code offset by bitwise OR, not addition.
-            UInt32 address = ((UInt32)BaseAddr) | (uint)ilOffset;
+            UInt32 address = BaseAddr | (uint)ilOffset;
 
             SymbolInfo symbol = new SymbolInfo();
             symbol.Init();
@@ -466,7 +466,7 @@ namespace ZalviTro.Services.Instrumentation
                                      "] assembly: " + a.assembly.FullName + " CodeBase: " + a.assembly.CodeBase;
                     throw new RookWinapiError(result, message);
                 }
-                functionToken =  (Int64) token;
+                functionToken = token;
 
                 MethodBase methodBase = ppdb_getMethodBase(a.assembly, functionToken , out functionName);
                 // The name is known only after the token resolves, so the static constructor check
