@@ -110,7 +110,6 @@ class Grammar
 			// Each successful pair becomes a TreeNode2 whose elements are [operator, atom],
 			// spanning from the operator's leading space to the atom's end.
 			element0 = new TreeNode2(input.Substring(elementoffset, offset - elementoffset), elementoffset, elements1);
-			this.offset = offset;
 		}
 					}
 					// The first failed pair ends the loop. Failure here is the normal way out, not
@@ -122,7 +121,6 @@ class Grammar
 				// with empty text and no children.
 				if (repeat0results.Count >= 0) {
 					rightresult = new TreeNode(input.Substring(repeat0offset, offset - repeat0offset), repeat0offset, repeat0results);
-					this.offset = offset;
 				} else {
 					rightresult = FAILURE;
 				}
@@ -140,7 +138,6 @@ class Grammar
 			if (elements == null) { result = FAILURE; }
 			else {
 				result = actions.make_comp_exp(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			// The result is cached under the start offset, whether it is a success or a failure.
 			inner[myoffset] = new CacheRecord(result, offset);
@@ -342,7 +339,6 @@ class Grammar
 				// empty tail node.
 				if (repeat0results.Count >= 0) {
 					rightresult = new TreeNode(input.Substring(repeat0offset, offset - repeat0offset), repeat0offset, repeat0results);
-					this.offset = offset;
 				} else {
 					rightresult = FAILURE;
 				}
@@ -360,7 +356,6 @@ class Grammar
 			if (elements == null) { result = FAILURE; }
 			else {
 				result = actions.make_attribute(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -422,7 +417,6 @@ class Grammar
 			else {
 				// Elements passed on are [".", variable].
 				result = actions.make_attribute_operation(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -530,7 +524,6 @@ class Grammar
 			else {
 				// Elements passed on are ["[", key, "]"].
 				result = actions.make_lookup_operation(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -572,7 +565,6 @@ class Grammar
 				}
 				if (repeat0results.Count >= 0) {
 					rightresult = new TreeNode(input.Substring(repeat0offset, offset - repeat0offset), repeat0offset, repeat0results);
-					this.offset = offset;
 				} else {
 					rightresult = FAILURE;
 				}
@@ -663,7 +655,6 @@ class Grammar
 			else {
 				// Elements passed on are [start, tail, "(", argument, ")"].
 				result = actions.make_function_operation(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -726,7 +717,6 @@ class Grammar
 				}
 				if (repeat0results.Count >= 0) {
 					rightresult1 = new TreeNode(input.Substring(repeat0offset, offset - repeat0offset), repeat0offset, repeat0results);
-					this.offset = offset;
 				} else {
 					rightresult1 = FAILURE;
 				}
@@ -815,7 +805,6 @@ class Grammar
 			else {
 				// Elements passed on are [".", start, tail, "(", argument, ")"].
 				result = actions.make_function_operation_access(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -887,7 +876,6 @@ class Grammar
 				// A bare root with no chain is valid; the chain node is then empty.
 				if (repeat0results.Count >= 0) {
 					rightresult1 = new TreeNode(input.Substring(repeat0offset, offset - repeat0offset), repeat0offset, repeat0results);
-					this.offset = offset;
 				} else {
 					rightresult1 = FAILURE;
 				}
@@ -917,7 +905,6 @@ class Grammar
 			else {
 				// Elements passed on are [space, root, chain, space].
 				result = actions.make_and_execute_namespace_operation(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -1022,7 +1009,6 @@ class Grammar
 			else {
 				// Elements passed on are [space, "(", expression, ")", space].
 				result = actions.make_comp_exp_ex(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -1105,7 +1091,6 @@ class Grammar
 				// An empty string "" is allowed, because the body may repeat zero times.
 				if (repeat0results.Count >= 0) {
 					rightresult1 = new TreeNode(input.Substring(repeat0offset, offset - repeat0offset), repeat0offset, repeat0results);
-					this.offset = offset;
 				} else {
 					rightresult1 = FAILURE;
 				}
@@ -1160,7 +1145,6 @@ class Grammar
 			else {
 				// Elements passed on are [space, opening quote, body, closing quote, space].
 				result = actions.make_string(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -1242,7 +1226,6 @@ class Grammar
 				}
 				if (repeat0results.Count >= 0) {
 					rightresult1 = new TreeNode(input.Substring(repeat0offset, offset - repeat0offset), repeat0offset, repeat0results);
-					this.offset = offset;
 				} else {
 					rightresult1 = FAILURE;
 				}
@@ -1297,7 +1280,6 @@ class Grammar
 			else {
 				// Elements passed on are [space, "'", body, "'", space].
 				result = actions.make_apostrophe_string(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -1428,7 +1410,6 @@ class Grammar
 		} else {
 			// Each extra item becomes a TreeNode13 of [",", space, atom, space].
 			element0 = new TreeNode13(input.Substring(elementoffset, offset - elementoffset), elementoffset, elements2);
-			this.offset = offset;
 		}
 					}
 					if (element0 == FAILURE) break;
@@ -1436,7 +1417,6 @@ class Grammar
 				}
 				if (repeat0results.Count >= 0) {
 					rightresult4 = new TreeNode(input.Substring(repeat0offset, offset - repeat0offset), repeat0offset, repeat0results);
-					this.offset = offset;
 				} else {
 					rightresult4 = FAILURE;
 				}
@@ -1460,7 +1440,6 @@ class Grammar
 		} else {
 			// The item group becomes a TreeNode12 of [first atom, space, further items].
 			rightresult2 = new TreeNode12(input.Substring(leftoffset1, offset - leftoffset1), leftoffset1, elements1);
-			this.offset = offset;
 		}
 		}
 		if (rightresult2 == FAILURE) {
@@ -1531,7 +1510,6 @@ class Grammar
 			else {
 				// Elements passed on are [space, "[", space, items or empty, space, "]", space].
 				result = actions.make_list(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -1653,7 +1631,6 @@ class Grammar
 			else {
 				// Elements passed on are [space, "'", character, "'", space].
 				result = actions.make_char(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -1744,7 +1721,6 @@ class Grammar
 				// leading whitespace.
 				if (repeat1results.Count >= 1) {
 					rightresult1 = new TreeNode(input.Substring(repeat1offset, offset - repeat1offset), repeat1offset, repeat1results);
-					this.offset = offset;
 				} else {
 					rightresult1 = FAILURE;
 				}
@@ -1775,7 +1751,6 @@ class Grammar
 				// Elements passed on are [space, sign or empty, digits, space]. "-42" gives sign
 				// "-" and digits "42".
 				result = actions.make_number(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -1863,7 +1838,6 @@ class Grammar
 				// alternatives.
 				if (repeat1results.Count >= 1) {
 					rightresult1 = new TreeNode(input.Substring(repeat1offset, offset - repeat1offset), repeat1offset, repeat1results);
-					this.offset = offset;
 				} else {
 					rightresult1 = FAILURE;
 				}
@@ -1922,7 +1896,6 @@ class Grammar
 				}
 				if (repeat1results2.Count >= 1) {
 					rightresult3 = new TreeNode(input.Substring(repeat1offset2, offset - repeat1offset2), repeat1offset2, repeat1results2);
-					this.offset = offset;
 				} else {
 					rightresult3 = FAILURE;
 				}
@@ -1961,7 +1934,6 @@ class Grammar
 				// Elements passed on are [space, sign or empty, integer digits, ".", fraction
 				// digits, space].
 				result = actions.make_float(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -2095,7 +2067,6 @@ class Grammar
 				// Elements passed on are [space, keyword, space]. The spelling is kept, so
 				// make_bool sees which form was written.
 				result = actions.make_bool(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -2205,7 +2176,6 @@ class Grammar
 			else {
 				// Elements passed on are [space, keyword, space].
 				result = actions.make_null(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -2316,7 +2286,6 @@ class Grammar
 			else {
 				// Elements passed on are [space, keyword, space].
 				result = actions.make_infinity(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -2383,7 +2352,6 @@ class Grammar
 			if (elements == null) { result = FAILURE; }
 			else {
 				result = actions.make_nan(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -2450,7 +2418,6 @@ class Grammar
 			if (elements == null) { result = FAILURE; }
 			else {
 				result = actions.make_undefined(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -3106,7 +3073,6 @@ class Grammar
 			else {
 				// Elements passed on are [space, operator, space].
 				result = actions.make_opt(input, leftoffset, offset, elements);
-				this.offset = offset;
 			}
 			inner[myoffset] = new CacheRecord(result, offset);
 		}
@@ -3163,7 +3129,6 @@ class Grammar
 			// Zero matches is accepted, so this always builds a node.
 			if (elements.Count >= 0) {
 				result = new TreeNode(input.Substring(leftoffset, offset - leftoffset), leftoffset, elements);
-				this.offset = offset;
 			} else {
 				result = FAILURE;
 			}
