@@ -133,10 +133,8 @@ namespace ZalviTro.Processor
                 } else if (obj is uint) {
                     obj = (long)(uint)obj;
                 } else if (obj is long) {
-                    DumpVariantType(ref variant, Variant.Types.Type.VariantLong);
                     obj = (long)obj;
                 } else if (obj is ulong) {
-                    DumpVariantType(ref variant, Variant.Types.Type.VariantLong);
                     obj = (long)(ulong)obj;
                 }
 
