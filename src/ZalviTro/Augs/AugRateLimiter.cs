@@ -89,10 +89,10 @@ namespace ZalviTro.Augs
         internal virtual void AfterRun(DateTime startTime)
         {
             // Keyed to the window in which the run started, even if it ends in a later one.
-            long microMethodStart = floorDiv(Utils.MillisecondsToMicroseconds((startTime.Ticks / 10000d)), windowSizeMicroSec) * windowSizeMicroSec;
+            long windowStart = floorDiv(Utils.MillisecondsToMicroseconds((startTime.Ticks / 10000d)), windowSizeMicroSec) * windowSizeMicroSec;
             // minimum quota to record is the smallest measurable unit
             long elapsedMicroSec = Math.Max(Utils.MillisecondsToMicroseconds((DateTime.Now - startTime).TotalMilliseconds), Utils.NanosecondsToMicroseconds(16000d));
-            Record(microMethodStart, elapsedMicroSec);
+            Record(windowStart, elapsedMicroSec);
         }
 
         internal void Record(long key, long duration)

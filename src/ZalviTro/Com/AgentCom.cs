@@ -163,8 +163,8 @@ namespace ZalviTro.Com
 					byte[] message = await _connection.Read(cancellation.Token);
 					Envelope envelope = Envelope.Parser.ParseFrom(message);
 
-					string[] splittedString = Regex.Split(envelope.Msg.TypeUrl, "\\.");
-					string messageDescriptorName = splittedString[splittedString.Length - 1];
+					string[] typeUrlParts = Regex.Split(envelope.Msg.TypeUrl, "\\.");
+					string messageDescriptorName = typeUrlParts[typeUrlParts.Length - 1];
 					// Dispatch uses only the last dotted segment of the type URL, e.g.
 					// "type.x/com.y.AddAugCommand" becomes "AddAugCommand".
 					_commandHandler.DispatchMessage(messageDescriptorName, envelope.Msg);

@@ -82,8 +82,8 @@ namespace ZalviTro.Com
                     .Select(c => c.ConstructorArguments[1].Value as string).FirstOrDefault()
                     ?? "";
 
-                    var gitHashSplitted = gitHash.Split(';');
-                    if (gitHashSplitted.Length == 2)
+                    var gitHashParts = gitHash.Split(';');
+                    if (gitHashParts.Length == 2)
                     {
                         return gitHash;
                     }

@@ -25,10 +25,10 @@ namespace ZalviTro.Com
 
         private Dictionary<int, LogMessage.Types.LogLevel> logLevels = new Dictionary<int, LogMessage.Types.LogLevel>
         {
-            { 1, LogMessage.Types.LogLevel.Debug },
-            { 2, LogMessage.Types.LogLevel.Info },
-            { 3, LogMessage.Types.LogLevel.Warning },
-            { 4, LogMessage.Types.LogLevel.Error }
+            { (int)RookLogger.Verbosity.DEBUG, LogMessage.Types.LogLevel.Debug },
+            { (int)RookLogger.Verbosity.INFO, LogMessage.Types.LogLevel.Info },
+            { (int)RookLogger.Verbosity.WARNING, LogMessage.Types.LogLevel.Warning },
+            { (int)RookLogger.Verbosity.ERROR, LogMessage.Types.LogLevel.Error }
         };
 
         private TokenBucket ruleStatusUpdatesBucket;

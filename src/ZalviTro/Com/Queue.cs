@@ -149,10 +149,10 @@ namespace ZalviTro.Com
         {
             try
             {
-                var evnt = new SemaphoreSlim(0, 1);
-                Add(new EnvelopeOrEvent(evnt));
+                var flushEvent = new SemaphoreSlim(0, 1);
+                Add(new EnvelopeOrEvent(flushEvent));
 
-                return await evnt.WaitAsync(timeout);
+                return await flushEvent.WaitAsync(timeout);
             } 
             catch (Exception e)
             {

@@ -212,8 +212,8 @@ namespace ZalviTro.Processor
                 {
                     variant.OriginalSize = (uint)byteArray.Length;
                 }
-                ByteString newString = ByteString.CopyFrom(byteArray, 0, numOfBytesToClone);
-                variant.BytesIndexInCache = GetBufferIndexInCache(newString);
+                ByteString buffer = ByteString.CopyFrom(byteArray, 0, numOfBytesToClone);
+                variant.BytesIndexInCache = GetBufferIndexInCache(buffer);
             }
             else if ( obj is ICollection)
             {
@@ -551,10 +551,10 @@ namespace ZalviTro.Processor
         {
             if (bufferCache != null)
             {
-                foreach (var tuple in bufferCache)
+                foreach (var entry in bufferCache)
                 {
-                    bufferIndexes.Add(tuple.Value);
-                    buffers.Add(tuple.Key);
+                    bufferIndexes.Add(entry.Value);
+                    buffers.Add(entry.Key);
                 }
             }
             bufferCache = null;
