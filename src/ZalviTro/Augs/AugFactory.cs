@@ -80,17 +80,17 @@ namespace ZalviTro.Augs
             }
         }
 
-        private T tryGetConfigValue<T>(string id, Dictionary<string, object> configuration)
+        private T tryGetConfigValue<T>(string key, Dictionary<string, object> configuration)
         {
-            object tmp;
+            object value;
             // The type must match exactly, so a subclass or a boxed long where int is wanted is
             // rejected.
-            if (!configuration.TryGetValue(id, out tmp) || tmp == null || tmp != null && tmp.GetType() != typeof(T))
+            if (!configuration.TryGetValue(key, out value) || value == null || value != null && value.GetType() != typeof(T))
             {
-                throw new RookAugInvalidKey(id, JSONWriter.ToJson(configuration));
+                throw new RookAugInvalidKey(key, JSONWriter.ToJson(configuration));
             }
 
-            return (T)tmp;
+            return (T)value;
         }
     }
 }

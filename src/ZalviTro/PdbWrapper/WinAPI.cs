@@ -8,7 +8,7 @@ namespace ZalviTro.PdbWrapper
 {
 	class WinAPI
 	{
-		#region ProcessAccessRights enum
+		#region ProcessAccessMask enum
 
 		internal enum ProcessAccessMask : uint
 		{

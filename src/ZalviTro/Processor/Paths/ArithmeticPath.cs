@@ -19,15 +19,15 @@ namespace ZalviTro.Processor.Paths
         {
         }
 
-        public ArithmeticPath(string configuration)
+        public ArithmeticPath(string path)
         {
             try
             {
-                root = (PathNode)new ArithmeticPathParser(configuration, new PathInterpreter()).Parse();
+                root = (PathNode)new ArithmeticPathParser(path, new PathInterpreter()).Parse();
             }
             catch (Exception e)
             {
-                throw new RookInvalidArithmeticPath(configuration, e);
+                throw new RookInvalidArithmeticPath(path, e);
             }
         }
 
